@@ -60,6 +60,8 @@ public class Trafficmanager : MonoBehaviour
     }
     public void OfflineCar(string carName)
     {
+        // Back to the pool: GenerateCarOnTrack releases it again.
+        GameObject.Find(carName).SetActive(false);
     }
 
     private void LateUpdate()

@@ -120,8 +120,14 @@ public class VehicleController : MonoBehaviour
         WFCwheelFR = wheelFR.forwardFriction;
         WFCwheelFR.stiffness = currentForwardFriction;
         WFCwheelFL.stiffness = currentForwardFriction;
+        wheelFL.forwardFriction = WFCwheelFL;
+        wheelFR.forwardFriction = WFCwheelFR;
+        WFCwheelFL = wheelFL.sidewaysFriction;
+        WFCwheelFR = wheelFR.sidewaysFriction;
         WFCwheelFL.stiffness = currentSidewayFriction;
         WFCwheelFR.stiffness = currentSidewayFriction;
+        wheelFL.sidewaysFriction = WFCwheelFL;
+        wheelFR.sidewaysFriction = WFCwheelFR;
     }
 
     private void OnTriggerEnter(Collider col)
@@ -258,6 +264,18 @@ public class VehicleController : MonoBehaviour
     }
     private void wheelPosition()
     {
+        // Each mesh sits at its collider and spins by the collider's rpm over the step; the front pivots
+        // turn to the steer angle.
+        wheelFLTrans.position = wheelFL.transform.position;
+        wheelFRTrans.position = wheelFR.transform.position;
+        wheelRLTrans.position = wheelRL.transform.position;
+        wheelRRTrans.position = wheelRR.transform.position;
+        wheelFLTrans.Rotate(wheelFL.rpm / 60f * 360f * Time.deltaTime, 0f, 0f);
+        wheelFRTrans.Rotate(wheelFR.rpm / 60f * 360f * Time.deltaTime, 0f, 0f);
+        wheelRLTrans.Rotate(wheelRL.rpm / 60f * 360f * Time.deltaTime, 0f, 0f);
+        wheelRRTrans.Rotate(wheelRR.rpm / 60f * 360f * Time.deltaTime, 0f, 0f);
+        wheelFLTrans1.localEulerAngles = new Vector3(0f, wheelFL.steerAngle, 0f);
+        wheelFRTrans1.localEulerAngles = new Vector3(0f, wheelFR.steerAngle, 0f);
     }
 
     private void Update()
