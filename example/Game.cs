@@ -69,7 +69,7 @@ public static class Game
     static GameObject Make(string name, float x = 0f, float z = 0f, string tag = "Untagged", GameObject parent = null)
     {
         GameObject g = new GameObject(name) { tag = tag };
-        g.transform.parent = parent == null ? null : parent.transform;
+        g.transform.parent = parent?.transform;
         g.transform.localPosition = new Vector3(x, 0f, z);
         return g;
     }
