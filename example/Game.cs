@@ -10,12 +10,13 @@ public static class Game
 
     public static void Main(string[] args)
     {
+        float seconds = float.Parse(args[0]), rpm = float.Parse(args[2]);
         Input.acceleration = new Vector3(float.Parse(args[1]), 0f, 0f);
         VehicleController v = Build();
         VehicleUI ui = GameObject.Find("code").GetComponent<VehicleUI>();
-        for (int frame = 1; frame <= float.Parse(args[0]) * 50f; frame++)
+        for (int frame = 1; frame <= seconds * 50f; frame++)
         {
-            Play(v, float.Parse(args[2]));
+            Play(v, rpm);
             if (frame % 50 == 0)
             {
                 Console.WriteLine($"{frame / 50,3}s  speed {v.currentSpeed}  steer {v.wheelFL.steerAngle:0.00}  distance {ui.disLabel.text}  score {ui.scoreLabel.text}  "
