@@ -153,13 +153,12 @@ public class VehicleController : MonoBehaviour
             gameObject.transform.rotation = Quaternion.Euler(0, 0, 0);
         }
     }
-    public float MapK(float x, float y, float z, float i, float j)
+    public float MapK(float fromMin, float fromMax, float value, float toMin, float toMax)
     {
-        // Linear remap of z from the range [x, y] onto [i, j]; y equal to x divides by zero.
+        // Linear remap of value from [fromMin, fromMax] onto [toMin, toMax]; an empty from range divides by zero.
         // Example: MapK(-0.4, 0.4, 0.2, -1, 1) = 0.5.
-        float a = (j - i) / (y - x);
-        float b = (z - x) * a + i;
-        return b;
+        float scale = (toMax - toMin) / (fromMax - fromMin);
+        return (value - fromMin) * scale + toMin;
     }
     private void GetInput()
     {
