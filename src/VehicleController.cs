@@ -163,18 +163,16 @@ public class VehicleController : MonoBehaviour
     private void GetInput()
     {
 
-        float limt = 0.15f;
+        float limit = 0.15f;
         float maxx = 0.4f;
         float maxy = 1f;
         // Tilt is floored to one decimal, so 0.27 becomes 0.2 and -0.27 becomes -0.3, removing
         // jitter.
         float rot = Mathf.Floor(Input.acceleration.x * 10f) / 10f;
-        hori = MapK(-maxx, maxx, rot, -(maxy), maxy);
-        float rot1 = Mathf.Floor(Input.acceleration.y * 10f) / 10f;
-        rot1 = Mathf.Clamp(rot1, -0.9f, -0.1f);
+        hori = MapK(-maxx, maxx, rot, -maxy, maxy);
         // Mapped tilt within ±0.15 counts as centred; anything else is capped at ±1 because tilt
         // past ±0.4 maps beyond that range.
-        hori = Mathf.Clamp(Mathf.Abs(hori) > limt ? hori : 0f, (-1f), 1f);
+        hori = Mathf.Clamp(Mathf.Abs(hori) > limit ? hori : 0f, -maxy, maxy);
     }
 
     private void FixedUpdate()
