@@ -195,7 +195,7 @@ public class VehicleController : MonoBehaviour
             // brakes applied while brkSt is 1.
             if (vert == 1f || vert == -1f)
             {
-                if (currentSpeed >= maxSpeed * -1f)
+                if (currentSpeed >= -maxSpeed)
                 {
                     wheelRR.brakeTorque = 0f;
                     wheelRL.brakeTorque = 0f;
