@@ -47,8 +47,8 @@ public class Trafficmanager : MonoBehaviour
             if (!carrArr[i].activeSelf)
             {
                 carrArr[i].SetActive(true);
-                carrArr[i].transform.position = startPoint[0].gameObject.transform.position;
-                carrArr[i].GetComponent<CarMoveAI>().startMoveCar(startPoint[0].gameObject.transform.position, 10f);
+                carrArr[i].transform.position = startPoint[0].transform.position;
+                carrArr[i].GetComponent<CarMoveAI>().startMoveCar(startPoint[0].transform.position, 10f);
                 break;
             }
         }
