@@ -11,7 +11,7 @@ public class Trafficmanager : MonoBehaviour
     public GameObject carIns;
     public GameObject bike;
     private bool side;
-    private GameObject[] carrArr = new GameObject[20];
+    private GameObject[] carArr = new GameObject[20];
 
     private void Start()
     {
@@ -30,10 +30,10 @@ public class Trafficmanager : MonoBehaviour
         // Only the first five pool slots are filled; GenerateCarOnTrack reads exactly these five.
         for (int i = 0; i < 5; i++)
         {
-            carrArr[i] = (GameObject)Instantiate(carIns);
-            carrArr[i].name = "car" + i;
-            carrArr[i].SetActive(false);
-            carrArr[i].GetComponent<CarMoveAI>().setVehicle(bike);
+            carArr[i] = (GameObject)Instantiate(carIns);
+            carArr[i].name = "car" + i;
+            carArr[i].SetActive(false);
+            carArr[i].GetComponent<CarMoveAI>().setVehicle(bike);
         }
         StartCoroutine("manageNext");
     }
@@ -44,11 +44,11 @@ public class Trafficmanager : MonoBehaviour
         {
             // The first inactive car is reused; if all five are active, this tick spawns nothing
             // but the timer is still rescheduled.
-            if (!carrArr[i].activeSelf)
+            if (!carArr[i].activeSelf)
             {
-                carrArr[i].SetActive(true);
-                carrArr[i].transform.position = startPoint[0].transform.position;
-                carrArr[i].GetComponent<CarMoveAI>().startMoveCar(startPoint[0].transform.position, 10f);
+                carArr[i].SetActive(true);
+                carArr[i].transform.position = startPoint[0].transform.position;
+                carArr[i].GetComponent<CarMoveAI>().startMoveCar(startPoint[0].transform.position, 10f);
                 break;
             }
         }
